@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RankItem : MonoBehaviour
+{
+	public UILabel	position;
+	public UILabel	nickName;
+	public UILabel	info;
+}

@@ -1,0 +1,85 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows an integer with one sprite per digit, highest digit first. Digits beyond the sprite count
+/// are dropped.
+/// </summary>
+public class SpriteNumbers : MonoBehaviour {
+	public UISprite[] numberSprites;
+	public string prefix;
+	public bool hideZero;
+
+	public int number
+	{
+		get{ return _number; }
+		// Zero is always reapplied, so the display refreshes even when the stored value is already
+		// 0.
+		set { if(value!= _number || value == 0){ setNumber(value); _number = value;}}
+	}
+
+	private int _number;
+
+	public bool startsShow;
+
+	public int startsShowNumber;
+
+	public bool invert;
+
+	void Start () {
+		if (startsShow)
+			number = startsShowNumber;
+	}
+
+	void setNumber(int number)
+	{
+		int[] i = new int[numberSprites.Length];
+		bool firstOccured = false;
+		int beginPosition = 1;
+		for (int x = 0; x < numberSprites.Length; x++) {
+			// With 3 sprites and the number 42, the digits are 0, 4, 2 and beginPosition is 2.
+			i[x] = number / (int) Mathf.Pow(10,numberSprites.Length - 1 - x) %10;
+			if(i[x] != 0 && !firstOccured)
+			{
+				beginPosition = numberSprites.Length - x;
+				firstOccured = true;
+			}
+			if(!invert)
+			{
+				if(hideZero)
+				{
+					if(x == 0)
+					{
+						numberSprites[x].enabled = !(i[0] == 0);
+					}
+					else
+					{
+						// The last sprite is never hidden, so a value of 0 still shows one digit.
+						if(x != numberSprites.Length - 1)
+							numberSprites[x].enabled = numberSprites[x-1].enabled || i[x]!= 0; 
+					}
+				}
+
+				numberSprites[x].spriteName = prefix+ i[x].ToString();
+				numberSprites[x].MakePixelPerfect();
+			}
+		 }
+
+		// Shifts the significant digits to the left sprites and hides the slots left over to the
+		// right.
+		if (invert)
+		{
+			//set valid numbers
+			for (int x = i.Length-beginPosition; x < i.Length; x++) {
+				numberSprites[x - i.Length + beginPosition].enabled = true;
+				numberSprites[x - i.Length + beginPosition].spriteName = prefix+ i[x].ToString();
+				numberSprites[x - i.Length + beginPosition].MakePixelPerfect();
+			}
+
+			//hide invalid numbers;
+			for (int x = beginPosition; x < i.Length; x++) {
+				numberSprites[x].enabled = false;
+			}
+		}
+
+		}
+	}
