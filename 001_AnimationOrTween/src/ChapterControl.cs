@@ -89,7 +89,7 @@ public class ChapterControl : MonoBehaviour {
 	private void OnClickButton(GameObject go){
         if (go == singleGamebutton)
         {
-            Global.gameMode = GameMode.SINGLE;
+            Global.gameMode = Global.MODE_SINGLE;
             Global.panelLoading.SetActive(true);
             StartCoroutine(LoadingCoroutine("singleGame_button"));
         }

@@ -5,7 +5,8 @@ public static class Constants
 {
     public const string VERSION = "1.0.0";
 
-	public const string IP = "203.0.113.10";
+	// The setting GAME_SERVER_IP points the game at another server, such as 127.0.0.1.
+	public static readonly string IP = System.Environment.GetEnvironmentVariable("GAME_SERVER_IP") ?? "203.0.113.10";
 	public const int PORT = 8005;
 	public const string START = "开始";
 	public const string DRAW_GAME = "平局";

@@ -644,7 +644,7 @@ public void AddSpeed (bool isMaster, bool isSelf)
 void RestoreMasterSpeed ()
 {
 	Debug.Log ("restore master speed");
-	if (Global.playerMode == 1) {
+	if (Global.playerMode == 0) {
 		PlayerData.instance.randomSpeedAddition = 0f;
 	} else {
 		PlayerData.other.randomSpeedAddition = 0f;
@@ -654,7 +654,7 @@ void RestoreMasterSpeed ()
 void RestoreSlaveSpeed ()
 {
 	Debug.Log ("restore slave speed");
-	if (Global.playerMode == 0) {
+	if (Global.playerMode == 1) {
 		PlayerData.instance.randomSpeedAddition = 0f;
 	} else {
 		PlayerData.other.randomSpeedAddition = 0f;

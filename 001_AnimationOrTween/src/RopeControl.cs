@@ -179,9 +179,9 @@ public class RopeControl : MonoBehaviour {
 								gameControl.AddScore (CalculateScore(so), isMaster, true);
 								break;
 							case 12:
-								// When the bag's roll succeeds it gives speed and the angry sound
+								// When the bag's roll fails it gives speed and the angry sound
 								// instead of score.
-								if ((so as RandomBag).RangeAddScore ()) {
+								if (!(so as RandomBag).RangeAddScore ()) {
 									if(MediaPlayer.Instace != null){
 										MediaPlayer.Instace.PlaySound((player.avatar ==0? string.Empty : "f") + "angry");
 									}

@@ -56,8 +56,8 @@ public class SocketConnection
         mSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         try
         {
-            IPAddress remoteIP = IPAddress.Parse("203.0.113.10");
-            IPEndPoint remoteEndPoint = new IPEndPoint(remoteIP, 8005);
+            IPAddress remoteIP = IPAddress.Parse(Constants.IP);
+            IPEndPoint remoteEndPoint = new IPEndPoint(remoteIP, Constants.PORT);
             asyncEvent.RemoteEndPoint = remoteEndPoint;
             asyncEvent.Completed -= ConnectAsyncCompleted;
             asyncEvent.Completed += ConnectAsyncCompleted;
