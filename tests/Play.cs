@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives the game as the start does, without real-time pacing: the scenes and prefabs of the start,
+/// one Loom and ApplicationHandler kept alive, the server stand-in on 127.0.0.1:8005 in process.</summary>
+static class Play
+{
+    public static GameServer server;
+    static int players;
+
+    static Play()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "miner-tests-" + Guid.NewGuid() + ".txt"));
+        server = GameServer.Start("127.0.0.1", Constants.PORT);
+        Scenes.Register();
+        Scenes.KeepHost();
+    }
+
+    /// <summary>Opens a scene afresh, as a load from the game would.</summary>
+    public static void Load(string scene)
+    {
+        Application.LoadLevel(scene);
+        Frames(2);
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Engine.Step();
+    }
+
+    public static void Seconds(float seconds) { Frames((int)(seconds / Engine.step)); }
+
+    /// <summary>Runs frames until the condition holds, giving the socket thread time to answer.</summary>
+    public static void Until(Func<bool> condition, float seconds = 5)
+    {
+        var end = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < end, "timed out");
+            Engine.Step();
+            Thread.Sleep(1);
+        }
+    }
+
+    public static GameObject Find(string name)
+    {
+        var go = GameObject.Find(name);
+        Assert.True(go != null, "no active " + name);
+        return go;
+    }
+
+    public static T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
+
+    public static string Text(string name) { return Get<UILabel>(name).text; }
+
+    public static void Click(string name)
+    {
+        Assert.True(UICamera.Click(Find(name)), name + " takes no input");
+        Frames(1);
+    }
+
+    public static void Type(string name, string text) { Get<UIInput>(name).value = text; }
+
+    /// <summary>What the game printed while the action ran.</summary>
+    public static string Output(Action action)
+    {
+        var old = Console.Out;
+        var writer = new StringWriter();
+        Console.SetOut(writer);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return writer.ToString();
+    }
+
+    /// <summary>A logged-in player in the given stage of single play, as a tap on its stage item opens it.</summary>
+    public static GameControl Stage(int map, int stage)
+    {
+        NewPlayer("Miner");
+        Global.DEBUG = false;
+        Global.mapId = map;
+        Global.stageId = stage;
+        Load("Game");
+        var game = Get<GameControl>("GameControl");
+        Until(() => game.touchPad.enabled);
+        return game;
+    }
+
+    public static GameObject Item(GameControl game, int id)
+    {
+        return game.objList.Find(o => o.GetComponent<SimpleObject>().id == id);
+    }
+
+    /// <summary>A new account through quick register, register, nickname and login: the main menu is open.</summary>
+    public static string NewPlayer(string nickname)
+    {
+        nickname += ++players;
+        Load("test_main");
+        Until(() => SocketConnection.instance.isConnection());
+        Click("QuickRegisterButton");
+        Until(() => Get<UIInput>("RegisterUser").value != string.Empty);
+        string user = Get<UIInput>("RegisterUser").value;
+        bool loggedIn = false;
+        PlayerData.SocketEvent onLogin = data => loggedIn = true;
+        PlayerData.instance.loginEvent += onLogin;
+        Click("RegisterButton");
+        Until(() => loggedIn);
+        PlayerData.instance.loginEvent -= onLogin;
+        Type("Nickname", nickname);
+        Click("NicknameButton");
+        Until(() => Engine.loadedScene == "test_chapters");
+        Frames(2);
+        return user;
+    }
+}
+
+static class Aim
+{
+    /// <summary>The rope's swing angle, signed.</summary>
+    public static float Angle(RopeControl rope)
+    {
+        float z = rope.transform.localEulerAngles.z;
+        return z > 180 ? z - 360 : z;
+    }
+
+    /// <summary>Waits, as a player watching the swing would, until the rope points at the target, then taps the pad.</summary>
+    public static void Fire(RopeControl rope, GameObject target)
+    {
+        Vector3 d = target.transform.position - rope.transform.position;
+        float want = (float)(System.Math.Atan2(d.x, -d.y) * 180 / System.Math.PI);
+        Play.Until(() => rope.tRotate.enabled && System.Math.Abs(Angle(rope) - want) < 1);
+        Play.Click("TouchPad");
+    }
+
+    /// <summary>Fires at the target and reels in what the clamp takes; returns it (null when nothing).</summary>
+    public static SimpleObject Catch(RopeControl rope, GameObject target)
+    {
+        Fire(rope, target);
+        Play.Until(() => rope.hitSth || rope.tHeight.direction == AnimationOrTween.Direction.Reverse);
+        var caught = rope.lastHit == null ? null : rope.lastHit.GetComponent<SimpleObject>();
+        Play.Until(() => !rope.tHeight.enabled && rope.tHeight.value == RopeControl.ropeMinLength, 10);
+        Play.Frames(1);
+        return caught;
+    }
+}
