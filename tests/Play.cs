@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -46,6 +48,17 @@ static class Play
             Engine.Step();
             Thread.Sleep(1);
         }
+    }
+
+    /// <summary>A new server with no accounts: the game drops back to the login, as when a server goes away.</summary>
+    public static void RestartServer()
+    {
+        bool connected = SocketConnection.instance.isConnection();
+        server.Stop();
+        if (connected) Until(() => Engine.loadedScene == "test_main" && !SocketConnection.instance.isConnection());
+        Frames(2);
+        Thread.Sleep(200);
+        server = GameServer.Start("127.0.0.1", Constants.PORT);
     }
 
     public static GameObject Find(string name)
@@ -96,7 +109,8 @@ static class Play
         return game.objList.Find(o => o.GetComponent<SimpleObject>().id == id);
     }
 
-    /// <summary>A new account through quick register, register, nickname and login: the main menu is open.</summary>
+    /// <summary>A new account through quick register, register, nickname and login: the main menu is open.
+    /// Returns the nickname, made unique.</summary>
     public static string NewPlayer(string nickname)
     {
         nickname += ++players;
@@ -115,7 +129,7 @@ static class Play
         Click("NicknameButton");
         Until(() => Engine.loadedScene == "test_chapters");
         Frames(2);
-        return user;
+        return nickname;
     }
 }
 
@@ -147,4 +161,56 @@ static class Aim
         Play.Frames(1);
         return caught;
     }
+}
+
+/// <summary>Another player: a plain socket speaking the game's line protocol to the server stand-in.</summary>
+class Client : IDisposable
+{
+    readonly TcpClient tcp = new TcpClient("127.0.0.1", Constants.PORT);
+    readonly StreamWriter writer;
+    readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+
+    public Client()
+    {
+        writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true };
+        var reader = new StreamReader(tcp.GetStream());
+        new Thread(() =>
+        {
+            try { string line; while ((line = reader.ReadLine()) != null) lines.Add(line); }
+            catch (IOException) { }
+        }) { IsBackground = true }.Start();
+    }
+
+    public void Send(string data) { writer.Write(data + "#\r\n"); }
+
+    /// <summary>Runs the game until a line with this start arrives; returns its fields.</summary>
+    public string[] Expect(string start)
+    {
+        string found = null;
+        Play.Until(() =>
+        {
+            string line;
+            while (found == null && lines.TryTake(out line)) if (line.StartsWith(start)) found = line;
+            return found != null;
+        });
+        return found.Split('#');
+    }
+
+    public int Login(string user, string password)
+    {
+        Send("2#" + user + "#" + SocketConnection.GetMd5Hash(password));
+        return int.Parse(Expect("2#0")[2]);
+    }
+
+    public int Register(string user, string nickname)
+    {
+        Send("1#" + user + "#" + SocketConnection.GetMd5Hash("pw") + "#SuperMan#0");
+        Expect("1#0");
+        int id = Login(user, "pw");
+        Send("3#0#" + nickname + "#1");
+        Expect("3#0#0");
+        return id;
+    }
+
+    public void Dispose() { tcp.Close(); }
 }

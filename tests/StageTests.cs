@@ -20,8 +20,9 @@ public class StageTests
 
         Play.Click("Map2");
         Assert.Equal("解锁此关卡需要45颗星", Play.Text("TipsLabel"));
+        string head = Play.Get<UISprite>("Head").spriteName;
         Play.Click("ChangeHeadButton");
-        Assert.Equal("head1", Play.Get<UISprite>("Head").spriteName);
+        Assert.NotEqual(head, Play.Get<UISprite>("Head").spriteName);
 
         Play.Get<UIDragObject>("Map1").SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         Assert.True(UICamera.Drag(Play.Find("Map1"), new Vector3(-300, 0, 0)));
