@@ -52,7 +52,8 @@ public class StageTests
         Assert.Equal("500", Play.Text("TargetScore"));
         var caught = Aim.Catch(game.ropeM, Play.Item(game, 6));
         Assert.Equal(6, caught.id);
-        Assert.Equal(3 * 550 / (550 * 1.01f), game.ropeM.tHeight.duration, 3);
+        var p = PlayerData.instance;
+        Assert.Equal(3 * 550 / (550 * (1 + p.speedAddition + p.randomSpeedAddition + p.skillSpeedAdditon)), game.ropeM.tHeight.duration, 3);
         Assert.Equal(5, game.objList.Count);
         Play.Seconds(1);
         Assert.Equal((int)(250 * 1.01f), game.nowScore.value);
