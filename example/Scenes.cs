@@ -426,6 +426,7 @@ public static class Scenes
         rope.clickPanel = touchPad;
         rope.scoreTips = tips;
         rope.tRotate = Tween<TweenRotation>(go, 3);
+        rope.tRotate.style = UITweener.Style.PingPong;
         rope.tRotate.from = new Vector3(0, 0, -65);
         rope.tRotate.to = new Vector3(0, 0, 65);
         var line = Add<UISprite>(go, "Line");

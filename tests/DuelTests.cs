@@ -54,7 +54,9 @@ public class DuelTests
             Assert.Equal(340, game.ropeS.transform.localEulerAngles.z, 1);
 
             Play.Until(() => !game.ropeS.tHeight.enabled && game.ropeS.tHeight.value == RopeControl.ropeMinLength);
-            var caught = Aim.Catch(game.ropeM, game.objList.Find(o => o.GetComponent<SimpleObject>().score > 0 && o.GetComponent<MouseObject>() == null));
+            SimpleObject caught = null;
+            while (caught == null || caught.id > 11)
+                caught = Aim.Catch(game.ropeM, game.objList.Find(o => o.GetComponent<SimpleObject>().id <= 11));
             other.Expect("0#0#0#");
             other.Expect("0#2#" + (caught.score + caught.score * PlayerData.instance.scoreAddition) + "#0");
             other.Expect("0#4#" + caught.num);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -39,25 +40,31 @@ static class Play
     public static void Seconds(float seconds) { Frames((int)(seconds / Engine.step)); }
 
     /// <summary>Runs frames until the condition holds, giving the socket thread time to answer.</summary>
-    public static void Until(Func<bool> condition, float seconds = 5)
+    public static void Until(Func<bool> condition, float seconds = 5, [CallerLineNumber] int line = 0)
     {
         var end = DateTime.Now.AddSeconds(seconds);
         while (!condition())
         {
-            Assert.True(DateTime.Now < end, "timed out");
+            Assert.True(DateTime.Now < end, "timed out at line " + line);
             Engine.Step();
             Thread.Sleep(1);
         }
     }
 
-    /// <summary>A new server with no accounts: the game drops back to the login, as when a server goes away.</summary>
-    public static void RestartServer()
+    /// <summary>Stops the server: the game drops back to the login and has tried to connect again.</summary>
+    public static void StopServer()
     {
         bool connected = SocketConnection.instance.isConnection();
         server.Stop();
         if (connected) Until(() => Engine.loadedScene == "test_main" && !SocketConnection.instance.isConnection());
         Frames(2);
         Thread.Sleep(200);
+    }
+
+    /// <summary>A new server with no accounts.</summary>
+    public static void RestartServer()
+    {
+        StopServer();
         server = GameServer.Start("127.0.0.1", Constants.PORT);
     }
 

@@ -10,7 +10,7 @@ public class ProtocolTests
     [Fact]
     public void ReceiveSocketData_JoinsLinesSplitAcrossPacketsAndSplitsJoinedOnes()
     {
-        Play.server.Stop();
+        Play.StopServer();
         var listener = new TcpListener(IPAddress.Loopback, Constants.PORT);
         listener.Start();
         var connection = new SocketConnection();

@@ -164,16 +164,15 @@ public class StageTests
     {
         var game = Play.Stage(0, 0);
         foreach (int mode in new[] { 0, 1 })
-        {
-            Global.playerMode = mode;
-            game.AddSpeed(true, true);
-            game.AddSpeed(false, true);
-            Assert.Equal(0.5f, PlayerData.instance.randomSpeedAddition);
-            Assert.Equal(0.5f, PlayerData.other.randomSpeedAddition);
-            Play.Seconds(15.1f);
-            Assert.Equal(0, PlayerData.instance.randomSpeedAddition);
-            Assert.Equal(0, PlayerData.other.randomSpeedAddition);
-        }
+            foreach (bool master in new[] { true, false })
+            {
+                Global.playerMode = mode;
+                game.AddSpeed(master, true);
+                var given = master == (mode == 0) ? PlayerData.instance : PlayerData.other;
+                Assert.Equal(0.5f, given.randomSpeedAddition);
+                Play.Seconds(15.1f);
+                Assert.Equal(0, given.randomSpeedAddition);
+            }
         Global.playerMode = 0;
     }
 

@@ -25,7 +25,7 @@ public static class UICamera
     public static RaycastHit lastHit;
 
     /// <summary>Only an active object whose collider is enabled takes input.</summary>
-    public static bool TakesInput(GameObject go)
+    static bool TakesInput(GameObject go)
     {
         return go != null && go.activeInHierarchy && go.collider != null && go.collider.enabled;
     }

@@ -58,10 +58,19 @@ public class EventDelegate
     }
 }
 
-/// <summary>Plays once from tweenFactor 0 to 1 (forward) or back (reverse), then runs onFinished and disables itself.</summary>
+/// <summary>Plays once from factor 0 to 1 (forward) or back (reverse), then runs onFinished and disables itself;
+/// a ping-pong tweener (the rope's swing) turns at each end and goes on.</summary>
 public abstract class UITweener : MonoBehaviour
 {
+    public enum Style
+    {
+        Once,
+        PingPong
+    }
+
     public static UITweener current;
+
+    public Style style = Style.Once;
 
     public float duration = 1;
     public bool ignoreTimeScale = true;
@@ -69,12 +78,6 @@ public abstract class UITweener : MonoBehaviour
 
     [SerializeField] float factor;
     [SerializeField] float amountPerDelta = 1;
-
-    public float tweenFactor
-    {
-        get { return factor; }
-        set { factor = Mathf.Clamp01(value); }
-    }
 
     float AmountPerDelta
     {
@@ -91,6 +94,11 @@ public abstract class UITweener : MonoBehaviour
     {
         float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
         factor += AmountPerDelta * delta;
+        if (style == Style.PingPong && (factor > 1 || factor < 0))
+        {
+            factor = factor > 1 ? 2 - factor : -factor;
+            amountPerDelta = -amountPerDelta;
+        }
         if (factor >= 0 && factor <= 1 && duration > 0)
         {
             Sample(factor, false);

@@ -7,7 +7,6 @@ public class UIWidget : MonoBehaviour
 {
     public int depth;
     public float alpha = 1;
-    public int width = 100;
     public int height = 100;
     [SerializeField] GameObject anchor;
 

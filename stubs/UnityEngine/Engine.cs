@@ -70,7 +70,6 @@ namespace UnityEngine
         public static void Step()
         {
             frameCount++;
-            Time.unscaledDeltaTime = step;
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
             StartPending();

@@ -54,8 +54,6 @@ namespace UnityEngine
         internal bool kept;
         readonly Transform trans;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -126,9 +124,7 @@ namespace UnityEngine
             foreach (Transform child in t) Collect(child, includeInactive, list);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -184,11 +180,9 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
     }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float deltaTime;
         public static float time;
-        internal static float unscaledDeltaTime;
     }
 
     /// <summary>Prints to standard output; safe from any thread.</summary>
@@ -74,9 +73,6 @@ namespace UnityEngine
             string value;
             lock (Values) return Values.TryGetValue(key, out value) ? value : null;
         }
-
-        /// <summary>Forgets what was read, so that the file is read again (a restart).</summary>
-        public static void Reload() { values = null; }
 
         public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(Get(key), out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
