@@ -55,7 +55,7 @@ public class DuelTests
 
             Play.Until(() => !game.ropeS.tHeight.enabled && game.ropeS.tHeight.value == RopeControl.ropeMinLength);
             SimpleObject caught = null;
-            while (caught == null || caught.id > 11)
+            while (ReferenceEquals(caught, null) || caught.id > 11)
                 caught = Aim.Catch(game.ropeM, game.objList.Find(o => o.GetComponent<SimpleObject>().id <= 11));
             other.Expect("0#0#0#");
             other.Expect("0#2#" + (caught.score + caught.score * PlayerData.instance.scoreAddition) + "#0");
