@@ -26,9 +26,9 @@ public class DuelTests
     [Fact]
     public void Duel_ReadyShotsScoresRemovalsSkillsStagesLeavingAndResult()
     {
-        PlayerPrefs.SetInt("Skill3", 1);
+        PlayerPrefs.SetInt("Skill6", 1);
         Play.NewPlayer("Oz");
-        PlayerPrefs.SetInt("Skill3", 0);
+        PlayerPrefs.SetInt("Skill6", 0);
         using (var other = new Client())
         {
             other.Register("rival" + Guid.NewGuid().ToString("N").Substring(0, 8), "Oscar" + Guid.NewGuid().ToString("N").Substring(0, 4));
@@ -65,8 +65,9 @@ public class DuelTests
             other.Send("0#4#" + gone.num);
             Play.Until(() => gone == null);
 
-            Play.Click("Skill3");
-            other.Expect("0#5#3");
+            Play.Click("Skill6");
+            other.Expect("0#5#6");
+            Assert.Equal("眩晕", game.ropeS.scoreTips.label.text);
 
             int next = (Global.stageId + 1) % 10;
             other.Send("0#1#" + next);

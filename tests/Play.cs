@@ -19,7 +19,9 @@ static class Play
     static Play()
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "miner-tests-" + Guid.NewGuid() + ".txt"));
+        string prefs = Path.Combine(Path.GetTempPath(), "miner-tests-" + Guid.NewGuid() + ".txt");
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(prefs);
         server = GameServer.Start("127.0.0.1", Constants.PORT);
         Scenes.Register();
         Scenes.KeepHost();

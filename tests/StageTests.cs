@@ -36,6 +36,11 @@ public class StageTests
         Assert.False(Play.Find("Map2").GetComponent<MapView>().locker.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("key_map_lock_1" + PlayerData.instance.id));
 
+        Play.Click("ExitButton");
+        Assert.Equal("test_chapters", Engine.loadedScene);
+        Play.Frames(1);
+        Play.Click("GameModel2_Button");
+        Play.Frames(2);
         Play.Click("Map1");
         Play.Click("StageItem04");
         Play.Until(() => Engine.loadedScene == "Game");
@@ -46,7 +51,10 @@ public class StageTests
     [Fact]
     public void SingleStage_LaysOutCatchesReelsInByWeightAndEndsAtTimeOut()
     {
+        PlayerPrefs.SetInt("Skill5", 1);
         var game = Play.Stage(0, 0);
+        PlayerPrefs.SetInt("Skill5", 0);
+        Assert.Equal("chuangguan", MediaPlayer.Instace.musicPlayer.clip.name);
         Assert.Equal(6, game.objList.Count);
         Play.Seconds(1);
         Assert.Equal("500", Play.Text("TargetScore"));
@@ -56,7 +64,7 @@ public class StageTests
         Assert.Equal(3 * 550 / (550 * (1 + p.speedAddition + p.randomSpeedAddition + p.skillSpeedAdditon)), game.ropeM.tHeight.duration, 3);
         Assert.Equal(5, game.objList.Count);
         Play.Seconds(1);
-        Assert.Equal((int)(250 * 1.01f), game.nowScore.value);
+        Assert.Equal((int)(250 + 250 * (0.01f + 0.2f)), game.nowScore.value);
 
         int before = int.Parse(Play.Find("Tens").GetComponent<UISprite>().spriteName.Substring(3));
         Play.Seconds(game.timer.timeRemains - 9.5f);
@@ -65,6 +73,9 @@ public class StageTests
         Assert.True(game.resultPanel.gameObject.activeSelf);
         Assert.Equal(0, (int)game.timer.timeRemains);
         Assert.True(before >= 5);
+        Play.Click("ResultBack");
+        Assert.Equal("test_chapters", Engine.loadedScene);
+        Assert.Equal("login", MediaPlayer.Instace.musicPlayer.clip.name);
     }
 
     [Fact]
