@@ -54,14 +54,14 @@ namespace UnityEngine
         /// <summary>Unloads the scene and builds the named one at once.</summary>
         public static void Load(string scene)
         {
-            foreach (var go in roots.ToArray())
-                if (!go.kept) DestroyNow(go);
             Action build;
             if (!scenes.TryGetValue(scene, out build))
             {
                 Debug.LogError("Level '" + scene + "' couldn't be loaded");
                 return;
             }
+            foreach (var go in roots.ToArray())
+                if (!go.kept) DestroyNow(go);
             loadedScene = scene;
             Building(build);
         }
