@@ -246,7 +246,8 @@ public class MenuTests
     {
         Play.NewPlayer("Kim");
         Global.volume = 0.5f;
-        Application.Quit();
+        Play.Click("QuitButton");
+        Assert.True(Engine.quit);
         Assert.Equal(0.5f, PlayerPrefs.GetFloat(Constants.KEY_PRE_VOLUME));
         Assert.False(SocketConnection.instance.isConnection());
         Engine.quit = false;

@@ -17,6 +17,8 @@ public class StageTests
         Assert.Equal(3, Play.Find("StageItem00").GetComponentsInChildren<UISprite>().Length - 2);
         Assert.False(Play.Find("StageItem02").GetComponent<StageItem>().locker.activeSelf);
         Assert.True(Play.Find("StageItem03").GetComponent<StageItem>().locker.activeSelf);
+        Play.Click("StageItem03");
+        Assert.Equal("Chapters", Engine.loadedScene);
 
         Play.Click("Map2");
         Assert.Equal("解锁此关卡需要45颗星", Play.Text("TipsLabel"));
@@ -46,6 +48,24 @@ public class StageTests
         Play.Until(() => Engine.loadedScene == "Game");
         Assert.Equal(4, Global.stageId);
         Assert.Equal(0, Global.mapId);
+    }
+
+    [Fact]
+    public void EveryStageOfEveryMap_LoadsWithObjectsWorthItsTarget()
+    {
+        Play.NewPlayer("All");
+        Global.DEBUG = false;
+        for (int map = 0; map < 6; map++)
+            for (Global.stageId = 0; Global.stageId < (map < 5 ? 18 : 10); Global.stageId++)
+            {
+                Global.mapId = map;
+                Play.Load("Game");
+                var game = Play.Get<GameControl>("GameControl");
+                Play.Until(() => game.touchPad.enabled);
+                int worth = 0;
+                game.objList.ForEach(o => worth += o.GetComponent<SimpleObject>().score);
+                Assert.True(worth >= game.targetScore.to, "map " + (map + 1) + " stage " + (Global.stageId + 1));
+            }
     }
 
     [Fact]
