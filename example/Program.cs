@@ -11,7 +11,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Console.OutputEncoding = System.Text.Encoding.UTF8;
+        Console.OutputEncoding = new System.Text.UTF8Encoding(false);
         Scenes.Register();
         Scenes.KeepHost();
         Engine.Load(args.Length > 0 ? args[0] : "test_main");
