@@ -364,8 +364,8 @@ namespace UnityEngine
         static void Forget(MonoBehaviour mb)
         {
             behaviours.Remove(mb);
-            invokes.RemoveAll(i => i.owner == mb);
-            coroutines.ForEach(co => { if (co.owner == mb) co.done = true; });
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, mb));
+            coroutines.ForEach(co => { if (ReferenceEquals(co.owner, mb)) co.done = true; });
         }
 
         static void DestroyComponent(Component c)
