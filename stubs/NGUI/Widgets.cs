@@ -8,10 +8,9 @@ public class UIWidget : MonoBehaviour
     public int depth;
     public float alpha = 1;
     public int height = 100;
-    [SerializeField] GameObject anchor;
 
-    /// <summary>Stretches the widget over the target; there is no layout to redo here.</summary>
-    public void SetAnchor(GameObject go, int left, int bottom, int right, int top) { anchor = go; }
+    /// <summary>Stretches the widget over the target; there is no layout here, so nothing changes.</summary>
+    public void SetAnchor(GameObject go, int left, int bottom, int right, int top) { }
 
     /// <summary>Sizes to the sprite; there is no atlas, so nothing changes.</summary>
     public void MakePixelPerfect() { }
