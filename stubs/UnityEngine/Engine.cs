@@ -15,8 +15,6 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         /// <summary>What Resources.Load finds before the files (prefabs, textures), filled by the host.</summary>
         public static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
-        /// <summary>How many exceptions the scripts have thrown; they are printed and the game goes on, as in Unity.</summary>
-        public static int exceptions;
         public static bool quit;
         public static int frameCount;
         public static string loadedScene;

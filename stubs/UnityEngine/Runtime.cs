@@ -24,11 +24,8 @@ namespace UnityEngine
 
         public static void LogError(object message) { Log("Error: " + message); }
 
-        public static void LogException(Exception e)
-        {
-            Engine.exceptions++;
-            Log("Exception: " + e);
-        }
+        /// <summary>A script's exception is printed and the game goes on, as in Unity.</summary>
+        public static void LogException(Exception e) { Log("Exception: " + e); }
     }
 
     /// <summary>Saved key/value pairs, kept in a file (PLAYERPREFS_FILE, or PlayerPrefs.txt beside the program).</summary>
