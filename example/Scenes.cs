@@ -490,7 +490,7 @@ public static class Scenes
         SkillSlot(manager, 1, 0);
         if (isSelf) SkillSlot(manager, 2, 100);
         SkillSlot(manager, 3, 200);
-        SkillSlot(manager, 6, 300);
+        if (game.ropeS != null) SkillSlot(manager, 6, 300);
         return manager;
     }
 

@@ -123,6 +123,7 @@ public class MenuTests
         string head = Play.Get<UISprite>("Head").spriteName;
         Play.Click("ChangeHeadButton");
         Assert.NotEqual(head, Play.Get<UISprite>("Head").spriteName);
+        Global.gameMode = Global.MODE_MULTI;
         Play.Click("GameModel2_Button");
         Assert.Equal(Global.MODE_SINGLE, Global.gameMode);
         Assert.Equal("Chapters", Engine.loadedScene);
@@ -193,17 +194,19 @@ public class MenuTests
     {
         Play.NewPlayer("Hal");
         Play.RestartServer();
+        using (var first = new Client()) first.Register("first", "Gus");
         Play.NewPlayer("Hal");
         Play.Until(() => Play.Find("RankItem0").GetComponent<RankItem>().nickName.text != string.Empty);
+        Assert.Equal("Gus", Play.Get<RankItem>("RankItem0").nickName.text);
         Assert.Equal("等级", Play.Text("RankTitle"));
         Assert.Equal("l1", Play.Get<UISprite>("RankLevel").spriteName);
-        Assert.Equal("No.1", Play.Text("OwnPlace1"));
+        Assert.Equal("No.2", Play.Text("OwnPlace1"));
         Play.Click("RankRate");
         Assert.Equal("胜率", Play.Text("RankTitle"));
         Assert.Equal("wp1", Play.Get<UISprite>("RankRate").spriteName);
         Assert.Equal("l2", Play.Get<UISprite>("RankLevel").spriteName);
         Play.Until(() => Play.Find("RankItem0").GetComponent<RankItem>().info.text.EndsWith(" %"));
-        Assert.Equal("No.1", Play.Text("OwnPlace3"));
+        Assert.Equal("No.2", Play.Text("OwnPlace3"));
     }
 
     [Fact]

@@ -10,7 +10,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Drives the game as the start does, without real-time pacing: the scenes and prefabs of the start,
-/// one Loom and ApplicationHandler kept alive, the server stand-in on 127.0.0.1:8005 in process.</summary>
+/// one Loom and ApplicationHandler kept alive, the server stand-in in process on 127.0.0.2:8005 (GAME_SERVER_IP,
+/// set in Tests.runsettings), beside the README's own on 127.0.0.1. A test fails when a game script throws during it.</summary>
 static class Play
 {
     public static GameServer server;
@@ -18,11 +19,10 @@ static class Play
 
     static Play()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_IP", "127.0.0.1");
         string prefs = Path.Combine(Path.GetTempPath(), "miner-tests-" + Guid.NewGuid() + ".txt");
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
         AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(prefs);
-        server = GameServer.Start("127.0.0.1", Constants.PORT);
+        server = GameServer.Start(Constants.IP, Constants.PORT);
         Scenes.Register();
         Scenes.KeepHost();
     }
@@ -36,7 +36,17 @@ static class Play
 
     public static void Frames(int count)
     {
-        for (int i = 0; i < count; i++) Engine.Step();
+        for (int i = 0; i < count; i++) Step();
+    }
+
+    /// <summary>One frame; fails when a game script threw, which the engine prints and goes on from. The receive
+    /// thread's abort at a quit, which the game hands back to the main thread, is no fault.</summary>
+    static void Step()
+    {
+        Engine.Step();
+        var thrown = Engine.exceptions.Find(e => !(e is ThreadAbortException));
+        Engine.exceptions.Clear();
+        Assert.True(thrown == null, "a game script threw: " + thrown);
     }
 
     public static void Seconds(float seconds) { Frames((int)(seconds / Engine.step)); }
@@ -48,7 +58,7 @@ static class Play
         while (!condition())
         {
             Assert.True(DateTime.Now < end, "timed out at line " + line);
-            Engine.Step();
+            Step();
             Thread.Sleep(1);
         }
     }
@@ -67,7 +77,7 @@ static class Play
     public static void RestartServer()
     {
         StopServer();
-        server = GameServer.Start("127.0.0.1", Constants.PORT);
+        server = GameServer.Start(Constants.IP, Constants.PORT);
     }
 
     public static GameObject Find(string name)
@@ -135,8 +145,15 @@ static class Play
         Until(() => loggedIn);
         PlayerData.instance.loginEvent -= onLogin;
         Type("Nickname", nickname);
+        int answers = 0;
+        PlayerData.SocketEvent onMenu = data => answers++;
+        PlayerData.instance.rankEvent += onMenu;
+        PlayerData.instance.guideEvent += onMenu;
         Click("NicknameButton");
-        Until(() => Engine.loadedScene == "test_chapters");
+        // As a player would, stay until the menu has the ranking and tutorial step it asked for.
+        Until(() => Engine.loadedScene == "test_chapters" && answers == 2);
+        PlayerData.instance.rankEvent -= onMenu;
+        PlayerData.instance.guideEvent -= onMenu;
         Frames(2);
         return nickname;
     }
@@ -175,7 +192,7 @@ static class Aim
 /// <summary>Another player: a plain socket speaking the game's line protocol to the server stand-in.</summary>
 class Client : IDisposable
 {
-    readonly TcpClient tcp = new TcpClient("127.0.0.1", Constants.PORT);
+    readonly TcpClient tcp = new TcpClient(Constants.IP, Constants.PORT);
     readonly StreamWriter writer;
     readonly BlockingCollection<string> lines = new BlockingCollection<string>();
 

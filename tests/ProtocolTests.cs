@@ -11,7 +11,7 @@ public class ProtocolTests
     public void ReceiveSocketData_JoinsLinesSplitAcrossPacketsAndSplitsJoinedOnes()
     {
         Play.StopServer();
-        var listener = new TcpListener(IPAddress.Loopback, Constants.PORT);
+        var listener = new TcpListener(IPAddress.Parse(Constants.IP), Constants.PORT);
         listener.Start();
         var connection = new SocketConnection();
         connection.CreateConnection();
@@ -39,7 +39,7 @@ public class ProtocolTests
             connection.Closed();
             peer.Close();
             listener.Stop();
-            Play.server = GameServer.Start("127.0.0.1", Constants.PORT);
+            Play.server = GameServer.Start(Constants.IP, Constants.PORT);
         }
     }
 

@@ -92,7 +92,7 @@ public class StageTests
         Play.Seconds(11);
         Assert.True(game.resultPanel.gameObject.activeSelf);
         Assert.Equal(0, (int)game.timer.timeRemains);
-        Assert.True(before >= 5);
+        Assert.Equal(5, before); // the stage's 60 s, a few gone
         Play.Click("ResultBack");
         Assert.Equal("test_chapters", Engine.loadedScene);
         Assert.Equal("login", MediaPlayer.Instace.musicPlayer.clip.name);
@@ -194,6 +194,7 @@ public class StageTests
     public void SpeedBonus_EndsForBothSidesOfADuel()
     {
         var game = Play.Stage(0, 0);
+        game.timer.Pause(true); // the four bonuses outlast the stage's 60 s
         foreach (int mode in new[] { 0, 1 })
             foreach (bool master in new[] { true, false })
             {
@@ -248,7 +249,9 @@ public class StageTests
         PlayerPrefs.SetInt("Skill1", 1);
         PlayerPrefs.SetInt("Skill2", 3);
         PlayerPrefs.SetInt("Skill3", 1);
+        PlayerPrefs.SetInt("Skill6", 1);
         var game = Play.Stage(0, 0);
+        Assert.Null(GameObject.Find("Skill6"));
         Assert.Equal("1", Play.Text("Count"));
         var rock = Play.Item(game, 1);
         Aim.Fire(game.ropeM, rock);
@@ -276,6 +279,6 @@ public class StageTests
         Play.Seconds(10);
         Play.Click("Skill3");
         Assert.Equal(0.5f, PlayerData.instance.skillSpeedAdditon);
-        foreach (var key in new[] { "Skill1", "Skill2", "Skill3" }) PlayerPrefs.SetInt(key, 0);
+        foreach (var key in new[] { "Skill1", "Skill2", "Skill3", "Skill6" }) PlayerPrefs.SetInt(key, 0);
     }
 }

@@ -15,6 +15,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         /// <summary>What Resources.Load finds before the files (prefabs, textures), filled by the host.</summary>
         public static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
+        /// <summary>The exceptions the scripts have thrown; they are printed and the game goes on, as in Unity.</summary>
+        public static readonly List<Exception> exceptions = new List<Exception>();
         public static bool quit;
         public static int frameCount;
         public static string loadedScene;

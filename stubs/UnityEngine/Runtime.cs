@@ -25,7 +25,11 @@ namespace UnityEngine
         public static void LogError(object message) { Log("Error: " + message); }
 
         /// <summary>A script's exception is printed and the game goes on, as in Unity.</summary>
-        public static void LogException(Exception e) { Log("Exception: " + e); }
+        public static void LogException(Exception e)
+        {
+            Engine.exceptions.Add(e);
+            Log("Exception: " + e);
+        }
     }
 
     /// <summary>Saved key/value pairs, kept in a file (PLAYERPREFS_FILE, or PlayerPrefs.txt beside the program).</summary>
