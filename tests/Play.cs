@@ -16,6 +16,11 @@ static class Play
 {
     public static GameServer server;
     static int players;
+    static bool dropping;
+    static string scene;
+    static bool menuOpening;
+    static volatile bool menuAnswered;
+    static readonly PlayerData.SocketEvent onGuide = data => menuAnswered = true;
 
     static Play()
     {
@@ -28,9 +33,11 @@ static class Play
     }
 
     /// <summary>Opens a scene afresh, as a load from the game would.</summary>
-    public static void Load(string scene)
+    public static void Load(string name)
     {
-        Application.LoadLevel(scene);
+        if (menuOpening) Step();
+        scene = null;
+        Application.LoadLevel(name);
         Frames(2);
     }
 
@@ -39,12 +46,30 @@ static class Play
         for (int i = 0; i < count; i++) Step();
     }
 
-    /// <summary>One frame; fails when a game script threw, which the engine prints and goes on from. The receive
-    /// thread's abort at a quit, which the game hands back to the main thread, is no fault.</summary>
+    /// <summary>One frame; fails when a game script threw, which the engine prints and goes on from. No fault: the
+    /// receive thread's abort at a quit, which the game hands back to the main thread, and a send that meets the
+    /// socket closing while the server drops.</summary>
     static void Step()
     {
         Engine.Step();
-        var thrown = Engine.exceptions.Find(e => !(e is ThreadAbortException));
+        if (menuOpening)
+        {
+            // The menu has started and asked for the rankings, then the tutorial step. As no player taps
+            // within a frame, their answers come before the next one, while the menu is there to take them.
+            menuOpening = false;
+            var end = DateTime.Now.AddSeconds(5);
+            while (!menuAnswered && !dropping) Assert.True(DateTime.Now < end, "the menu had no answer");
+            Thread.Sleep(1);
+            PlayerData.instance.guideEvent -= onGuide;
+        }
+        if (Engine.loadedScene != scene)
+        {
+            scene = Engine.loadedScene;
+            menuOpening = scene == "test_chapters" && SocketConnection.instance.isConnection() && PlayerData.instance.id > 0;
+            menuAnswered = false;
+            if (menuOpening) PlayerData.instance.guideEvent += onGuide;
+        }
+        var thrown = Engine.exceptions.Find(e => !(e is ThreadAbortException || dropping && e is SocketException));
         Engine.exceptions.Clear();
         Assert.True(thrown == null, "a game script threw: " + thrown);
     }
@@ -68,8 +93,13 @@ static class Play
     {
         bool connected = SocketConnection.instance.isConnection();
         server.Stop();
-        if (connected) Until(() => Engine.loadedScene == "test_main" && !SocketConnection.instance.isConnection());
-        Frames(2);
+        dropping = true;
+        try
+        {
+            if (connected) Until(() => Engine.loadedScene == "test_main" && !SocketConnection.instance.isConnection());
+            Frames(2);
+        }
+        finally { dropping = false; }
         Thread.Sleep(200);
     }
 
@@ -145,15 +175,8 @@ static class Play
         Until(() => loggedIn);
         PlayerData.instance.loginEvent -= onLogin;
         Type("Nickname", nickname);
-        int answers = 0;
-        PlayerData.SocketEvent onMenu = data => answers++;
-        PlayerData.instance.rankEvent += onMenu;
-        PlayerData.instance.guideEvent += onMenu;
         Click("NicknameButton");
-        // As a player would, stay until the menu has the ranking and tutorial step it asked for.
-        Until(() => Engine.loadedScene == "test_chapters" && answers == 2);
-        PlayerData.instance.rankEvent -= onMenu;
-        PlayerData.instance.guideEvent -= onMenu;
+        Until(() => Engine.loadedScene == "test_chapters");
         Frames(2);
         return nickname;
     }

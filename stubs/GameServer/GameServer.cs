@@ -111,6 +111,7 @@ public class GameServer
             {
                 return;     // the listener was stopped
             }
+            socket.NoDelay = true;  // each answer goes out at once, not held back for the last one's ack
             Client c = new Client();
             c.socket = socket;
             lock (sync)
