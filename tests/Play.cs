@@ -58,7 +58,11 @@ static class Play
             // within a frame, their answers come before the next one, while the menu is there to take them.
             menuOpening = false;
             var end = DateTime.Now.AddSeconds(5);
-            while (!menuAnswered && !dropping) Assert.True(DateTime.Now < end, "the menu had no answer");
+            while (!menuAnswered && !dropping)
+            {
+                Assert.True(DateTime.Now < end, "the menu had no answer");
+                Thread.Sleep(1);
+            }
             Thread.Sleep(1);
             PlayerData.instance.guideEvent -= onGuide;
         }
