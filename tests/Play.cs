@@ -63,7 +63,7 @@ static class Play
                 Assert.True(DateTime.Now < end, "the menu had no answer");
                 Thread.Sleep(1);
             }
-            Thread.Sleep(1);
+            Thread.Sleep(1);    // the menu's own handler, subscribed after ours, queues its step just after
             PlayerData.instance.guideEvent -= onGuide;
         }
         if (Engine.loadedScene != scene)
