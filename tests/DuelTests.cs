@@ -69,9 +69,26 @@ public class DuelTests
             other.Expect("0#5#6");
             Assert.Equal("眩晕", game.ropeS.scoreTips.label.text);
 
-            int next = (Global.stageId + 1) % 10;
+            // A stage change takes a jewel that a mouse carries away with the mouse, and a catch that lands
+            // while the next stage is still spawning starts no other stage.
+            var old = game.objList[0];
+            other.Send("0#1#2");    // a mouse walks into a jewel
+            Play.Until(() => old == null && game.touchPad.enabled);
+            Func<GameObject, bool> held = o => o != null && o.GetComponent<SimpleObject>().isCaught;
+            Play.Until(() => game.objList.Exists(o => held(o)));
+            while (game.ropeM.lastHit == null)
+            {
+                Aim.Fire(game.ropeM, game.objList.Find(o => o.GetComponent<SimpleObject>().id <= 11 && !held(o)));
+                Play.Until(() => game.ropeM.tHeight.direction == AnimationOrTween.Direction.Reverse);
+            }
+            int next = 3;
             other.Send("0#1#" + next);
+            Play.Until(() => game.objList.FindAll(o => !held(o)).Count == 1);
+            game.ropeM.tHeight.duration = 0.01f;
             Play.Until(() => Global.stageId == next && game.touchPad.enabled);
+            Play.Seconds(1);
+            Assert.Equal(next, Global.stageId);
+            Assert.Equal(json["stages"][next]["objects"].Count, game.objList.Count);
 
             other.Send("10#2#" + Global.roomId);
             Play.Until(() => game.multiResult.gameObject.activeSelf);

@@ -19,7 +19,11 @@ public class MenuTests
     {
         string ann = Play.NewPlayer("Ann");
         Assert.Equal("test_chapters", Engine.loadedScene);
-        string user = PlayerPrefs.GetString("UserID"), password = PlayerPrefs.GetString("PassWord");
+        string user = PlayerPrefs.GetString("UserID"), password = Play.password;
+        Assert.Equal(SocketConnection.GetMd5Hash(password), PlayerPrefs.GetString("PassWord"));
+        Play.Load("test_main");
+        Play.Click("LoginButton");  // with the saved name and password filled in
+        Play.Until(() => Engine.loadedScene == "test_chapters");
         Play.NewPlayer("Bob");
 
         Play.Load("test_main");
@@ -144,6 +148,9 @@ public class MenuTests
         Play.Frames(1);
         Assert.Equal(Constants.chapterControl_promp_Label3[0], Play.Text("PasswordPrompt"));
         Play.Type("NewPassword2", "new");
+        Play.Click("ChangePasswordButton");
+        Play.Until(() => Play.Text("PasswordPrompt") == Constants.chapterControl_promp_Label3[3]);
+        Play.Type("OldPassword", Play.password);
         Play.Click("ChangePasswordButton");
         Play.Until(() => Play.Text("PasswordPrompt") == Constants.chapterControl_promp_Label3[2]);
 

@@ -16,6 +16,8 @@ static class Play
 {
     public static GameServer server;
     static int players;
+    /// <summary>The password that the last NewPlayer registered with.</summary>
+    public static string password;
     static bool dropping;
     static string scene;
     static bool menuOpening;
@@ -24,9 +26,6 @@ static class Play
 
     static Play()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), "miner-tests-" + Guid.NewGuid() + ".txt");
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
-        AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(prefs);
         server = GameServer.Start(Constants.IP, Constants.PORT);
         Scenes.Register();
         Scenes.KeepHost();
@@ -172,6 +171,7 @@ static class Play
         Click("QuickRegisterButton");
         Until(() => Get<UIInput>("RegisterUser").value != string.Empty);
         string user = Get<UIInput>("RegisterUser").value;
+        password = Get<UIInput>("RegisterPassword").value;
         bool loggedIn = false;
         PlayerData.SocketEvent onLogin = data => loggedIn = true;
         PlayerData.instance.loginEvent += onLogin;

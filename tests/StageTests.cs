@@ -93,6 +93,12 @@ public class StageTests
         Assert.True(game.resultPanel.gameObject.activeSelf);
         Assert.Equal(0, (int)game.timer.timeRemains);
         Assert.Equal(5, before); // the stage's 60 s, a few gone
+        int counted = 0;
+        game.timer.timeOut10 += () => counted++;
+        game.timer.StartTimer(10.5f);   // the same timer once more: its last ten seconds count again
+        Play.Seconds(1);
+        game.timer.Stop();
+        Assert.Equal(1, counted);
         Play.Click("ResultBack");
         Assert.Equal("test_chapters", Engine.loadedScene);
         Assert.Equal("login", MediaPlayer.Instace.musicPlayer.clip.name);

@@ -99,7 +99,7 @@ public class ClampControl : MonoBehaviour {
 		// rope retracts, then is parented back under offset.
 		anim.transform.parent = transform.parent.parent;
 		anim.gameObject.SetActive(true);
-		MediaPlayer.Instace.PlaySound("boom");
+		if(MediaPlayer.Instace!=null) MediaPlayer.Instace.PlaySound("boom");
 		yield return new WaitForSeconds(0.1f);
 		rope.tHeight.duration = 0.2f;
 		rope.tHeight.PlayReverse();

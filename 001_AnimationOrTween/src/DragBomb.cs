@@ -19,6 +19,7 @@ public class DragBomb : UIDragDropItem {
 	protected override void OnDragDropRelease(GameObject surface)
 	{
 		Debug.Log (surface);
+		NGUITools.SetActive(areaMask, false);
 		// Only a drop on the target uses a bomb. The copy is placed at the touch hit point.
 		if (surface == target)
 		{

@@ -46,6 +46,7 @@ public class GameControl : MonoBehaviour
 	bool gameReady = false;
 	bool gameIsEnd = false;
 	bool otherExit = false;
+	bool stageLoading = false;
 	int objNum = 0;
 
 	GameObject[] prefabs = new GameObject[20];
@@ -196,6 +197,7 @@ public class GameControl : MonoBehaviour
 	IEnumerator InitStage ()
 	{
 		Debug.Log ("InitStage: map = " + (Global.mapId + 1) + ", stage = " + (Global.stageId + 1));
+		stageLoading = true;
 		// Caught objects survive the clear, because a rope may still be reeling them in when a
 		// duel switches stage.
 		ClearSence ();
@@ -262,6 +264,7 @@ public class GameControl : MonoBehaviour
 			yield return 0;
 		}
 		Debug.Log ("obj Count:" + objList.Count);
+		stageLoading = false;
 		Debug.Log ("Score sum:" + scoreSum);
 		if (Global.gameMode == 0) {
 			GameStart ();
@@ -290,6 +293,9 @@ public class GameControl : MonoBehaviour
 		foreach (GameObject obj in objList) {
 			SimpleObject obj1 = obj.GetComponent<SimpleObject> ();
 			if (!obj1.isCaught) {
+				// A jewel that a mouse carries goes with the mouse.
+				if (obj1 is MouseObject && (obj1 as MouseObject).catchJewel)
+					(obj1 as MouseObject).jewel.GetComponent<SimpleObject> ().isCaught = false;
 				GameObject.Destroy (obj);
 			}
 			else
@@ -315,12 +321,11 @@ public class GameControl : MonoBehaviour
 	{
 		GameObject go = null;
 		go = LoadPrefab (id);
-		// Set on the shared prefab asset, not the instance, so every later instance of this id on
-		// the master inherits the mirrored scale.
+		go = NGUITools.AddChild (ObjectsArea, LoadPrefab (id));
+		// Set on the instance, so the shared prefab asset keeps its scale for later games.
 		if (!isSingle && PlayerData.instance.isMaster) {
 			go.GetComponent<TweenScale> ().to = new Vector3 (-1, 1, 1);
 		}
-		go = NGUITools.AddChild (ObjectsArea, LoadPrefab (id));
 		go.transform.localPosition = pos;
 		// The master mirrors x, e.g. a layout x of 120 becomes -120.
 		if (!isSingle && PlayerData.instance.isMaster) {
@@ -508,8 +513,8 @@ void OnGameResult (string[] data)
 
 void CalculateScore ()
 {
-	// Only player 0 decides stage changes.
-	if (Global.playerMode == 1)
+	// Only player 0 decides stage changes, and not while a stage is still spawning.
+	if (Global.playerMode == 1 || stageLoading)
 		return;
 	int score = 0;
 	SimpleObject so;
@@ -587,7 +592,10 @@ void OnClampObj (SimpleObject obj)
 
 void OnTimerOut10 ()
 {
+if (MediaPlayer.Instace != null)
+{
 MediaPlayer.Instace.PlaySound("count");
+}
 }
 
 public void AddScore (float score, bool isMaster, bool isSelf)

@@ -581,5 +581,7 @@ public class GuideControl : MonoBehaviour {
 	
 	void OnDestroy () {
 		PlayerData.instance.guideEvent -= OnDateRecieve;
+		PlayerData.instance.getuserinfoEvent -= OnUpgradeDateRecieve;
+		PlayerData.instance.skillEvent -= OnSkillRecieve;
 	}
 }

@@ -58,7 +58,7 @@ public class InfoControl : MonoBehaviour
 				else
 				{
 					//发送数据
-					SocketConnection.instance.SendData(15,"1#"+SocketConnection.GetMd5Hash(newpassword.value));
+					SocketConnection.instance.SendData(15,"1#"+SocketConnection.GetMd5Hash(newpassword.value)+"#"+SocketConnection.GetMd5Hash(oldpassword.value));
 				}
 			}
 			else

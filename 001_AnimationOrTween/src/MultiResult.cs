@@ -57,8 +57,9 @@ public class MultiResult : MonoBehaviour {
 			loser = PlayerData.other;
 			resultCode =	Global.playerMode==0 ? 0 : 1;
 		} else if (mScore == sScore) {
-			winner = PlayerData.instance;
-			loser = PlayerData.other;
+			// A draw lists M as the winner, so the winner labels and M's numbers name the same side.
+			winner = Global.playerMode == 0 ? PlayerData.instance : PlayerData.other;
+			loser = Global.playerMode == 1 ? PlayerData.instance : PlayerData.other;
 			resultCode = 2;
 		} else if (mScore > sScore) {
 						// playerMode 0 means the local player is M, so M's higher score makes the
@@ -90,7 +91,7 @@ public class MultiResult : MonoBehaviour {
 		}
 
 		// Win effects are chosen by whether the local player is the winner, so after a tie selfWin
-		// is true though code 2 is handled first.
+		// is true on the M side, though code 2 is handled first.
 		StartCoroutine (AnimCoroutine (winner == PlayerData.instance, resultCode));
 	}
 

@@ -90,9 +90,10 @@ public class Register : MonoBehaviour
             if (login_userNameInput.value != string.Empty && login_passWordInput.value != string.Empty)
             {
                 userID = login_userNameInput.value;
-                passWord = login_passWordInput.value;
+                // Only the password's hash is kept: the saved one goes as it is, a typed one is hashed.
+                passWord = login_passWordInput.value == PlayerPrefs.GetString("PassWord") ? login_passWordInput.value : SocketConnection.GetMd5Hash(login_passWordInput.value.ToString());
                 firstlogin = false;
-                SocketConnection.instance.SendData(2, login_userNameInput.value.ToString() + "#" + SocketConnection.GetMd5Hash(login_passWordInput.value.ToString()));
+                SocketConnection.instance.SendData(2, login_userNameInput.value.ToString() + "#" + passWord);
             }
             else
             {
@@ -136,7 +137,7 @@ public class Register : MonoBehaviour
                     register_passWordInput.value = data[3];
                     register_passWord2Input.value = data[3];
                     userID = data[2];
-                    passWord = data[3];
+                    passWord = SocketConnection.GetMd5Hash(data[3]);
                 });
                 break;
             case 1:

@@ -357,6 +357,7 @@ public class SkillControl : MonoBehaviour
                         c_value2_Label.text = string.Empty;
                         n_value1_Label.text = string.Empty;
                         n_value2_Label.text = string.Empty;
+                        Label_need.text = string.Empty;
                         promp_Label.text = "技能升满啦(≧▽≦)";
                     }
                 });
@@ -455,6 +456,7 @@ public class SkillControl : MonoBehaviour
                         c_value2_Label.text = "2次";
                         n_value1_Label.text = string.Empty;
                         n_value2_Label.text = string.Empty;
+                        Label_need.text = string.Empty;
                         promp_Label.text = "技能升满啦(≧▽≦)";
                     }
                 });
@@ -551,6 +553,7 @@ public class SkillControl : MonoBehaviour
                         c_value2_Label.text = "35秒";
                         n_value1_Label.text = string.Empty;
                         n_value2_Label.text = string.Empty;
+                        Label_need.text = string.Empty;
                         promp_Label.text = "技能升满啦(≧▽≦)";
                     }
                 });
@@ -650,6 +653,7 @@ public class SkillControl : MonoBehaviour
                         c_value2_Label.text = string.Empty;
                         n_value1_Label.text = string.Empty;
                         n_value2_Label.text = string.Empty;
+                        Label_need.text = string.Empty;
                         promp_Label.text = "技能升满啦(≧▽≦)";
                     }
                 });
@@ -746,6 +750,7 @@ public class SkillControl : MonoBehaviour
                         c_value2_Label.text = "50%";
                         n_value1_Label.text = string.Empty;
                         n_value2_Label.text = string.Empty;
+                        Label_need.text = string.Empty;
                         promp_Label.text = "技能升满啦(≧▽≦)";
                     }
                 });
@@ -843,6 +848,7 @@ public class SkillControl : MonoBehaviour
                         c_value2_Label.text = "25秒";
                         n_value1_Label.text = string.Empty;
                         n_value2_Label.text = string.Empty;
+                        Label_need.text = string.Empty;
                         promp_Label.text = "技能升满啦(≧▽≦)";
                     }
                 });
@@ -940,6 +946,7 @@ public class SkillControl : MonoBehaviour
                         c_value2_Label.text = "五分之五";
                         n_value1_Label.text = string.Empty;
                         n_value2_Label.text = string.Empty;
+                        Label_need.text = string.Empty;
                         promp_Label.text = "技能升满啦(≧▽≦)";
                     }
                 });

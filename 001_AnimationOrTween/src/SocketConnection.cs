@@ -30,6 +30,8 @@ public class SocketConnection
             mSocket.Shutdown(SocketShutdown.Both);
             mSocket.Close();
         }
+        else if (mSocket != null)
+            mSocket.Close();
         mSocket = null;
     }
 
@@ -50,6 +52,8 @@ public class SocketConnection
     public SocketAsyncEventArgs asyncEvent = new SocketAsyncEventArgs();
 
     StringBuilder tmpbuilder = new StringBuilder();
+    // Keeps a character's first bytes when a receive ends inside it.
+    Decoder decoder = Encoding.UTF8.GetDecoder();
 
     public void CreateConnection()
     {
@@ -109,7 +113,8 @@ public class SocketConnection
                     mPlayer.OnOffLineEvent();
                     break;
                 }
-                string datarec = Encoding.UTF8.GetString(data, 0, len);
+                char[] chars = new char[decoder.GetCharCount(data, 0, len)];
+                string datarec = new string(chars, 0, decoder.GetChars(data, 0, len, chars, 0));
 				Debug.Log("ReceiveSocketData==" + len + " bytes");
                 string[] subdatas = datarec.Split('\n');
                 var lastLen = subdatas[subdatas.Length -1].Length;

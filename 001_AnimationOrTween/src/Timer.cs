@@ -53,6 +53,7 @@ public class Timer : MonoBehaviour {
 	{
 		isRunning = true;
 		timeRemains = time;
+		time10 = 10;
 		SetTime(timeRemains);
 	}
 

@@ -292,7 +292,7 @@ public class GameServer
             case "15":
                 if (Field(f, 1) == "1")
                 {
-                    if (me == null)
+                    if (me == null || me.md5 != Field(f, 3))
                         Send(c, "15#1#1");
                     else
                     {
