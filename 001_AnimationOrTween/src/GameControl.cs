@@ -321,7 +321,7 @@ public class GameControl : MonoBehaviour
 	{
 		GameObject go = null;
 		go = LoadPrefab (id);
-		go = NGUITools.AddChild (ObjectsArea, LoadPrefab (id));
+		go = NGUITools.AddChild (ObjectsArea, go);
 		// Set on the instance, so the shared prefab asset keeps its scale for later games.
 		if (!isSingle && PlayerData.instance.isMaster) {
 			go.GetComponent<TweenScale> ().to = new Vector3 (-1, 1, 1);
