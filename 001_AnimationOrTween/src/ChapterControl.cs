@@ -58,7 +58,7 @@ public class ChapterControl : MonoBehaviour {
         {
             Instantiate(mediaPlayer);//在此场景生成单例背景音乐
         }
-		VERSION_label.text = "1.0.0";
+		VERSION_label.text = Constants.VERSION;
             OnUpdataUserInfoEvent();
             nickname.text = PlayerData.instance.nickname;
             level.text = PlayerData.instance.level.ToString();

@@ -55,7 +55,7 @@ public class GameControl : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		isSingle = Global.gameMode == 0;
+		isSingle = Global.gameMode == Global.MODE_SINGLE;
 		mask.SetActive (true);
 		Application.targetFrameRate = 60;
 
@@ -87,8 +87,8 @@ public class GameControl : MonoBehaviour
 		PlayerData.instance.onClampObj += OnClampObj;
 
 		if (!isSingle) {
-			playerNameM.text = Global.playerMode == 0 ? PlayerData.instance.nickname : PlayerData.other.nickname;
-			playerNameS.text = Global.playerMode == 0 ? PlayerData.other.nickname : PlayerData.instance.nickname;
+			playerNameM.text = Global.playerMode == Global.MODE_MASTER ? PlayerData.instance.nickname : PlayerData.other.nickname;
+			playerNameS.text = Global.playerMode == Global.MODE_MASTER ? PlayerData.other.nickname : PlayerData.instance.nickname;
 			PlayerData.instance.gameCommand += OnDataReceive;
 			PlayerData.instance.roomEvent += OnRoomEvent;
 			PlayerData.instance.resultEvent += OnGameResult;
@@ -146,7 +146,7 @@ public class GameControl : MonoBehaviour
 
 	void InitPos ()
 	{
-		if (Global.playerMode == 0) {
+		if (Global.playerMode == Global.MODE_MASTER) {
 			SwapObj (ropeM.gameObject, ropeS.gameObject);
 			// Negating from and to mirrors the swing after the ropes swap positions;
 			// ResetToBeginning applies the new start angle.
@@ -206,7 +206,7 @@ public class GameControl : MonoBehaviour
         LitJson.JsonData stages;
         LitJson.JsonData stage;
 
-		if (Global.gameMode == 0) {
+		if (Global.gameMode == Global.MODE_SINGLE) {
 			map = Resources.Load ("Stages/map" + (Global.mapId + 1), typeof(TextAsset)) as TextAsset;
 			json = LitJson.JsonMapper.ToObject (map.text);
 			stages = json ["stages"];
@@ -266,7 +266,7 @@ public class GameControl : MonoBehaviour
 		Debug.Log ("obj Count:" + objList.Count);
 		stageLoading = false;
 		Debug.Log ("Score sum:" + scoreSum);
-		if (Global.gameMode == 0) {
+		if (Global.gameMode == Global.MODE_SINGLE) {
 			GameStart ();
 		} else {
 			mask.SetActive (false);
@@ -428,7 +428,7 @@ void OnDataReceive (string[] data)
     case 2:
         // Player 0 is the score authority; it ignores relayed scores because it already applied
         // them locally.
-        if (Global.playerMode == 0)
+        if (Global.playerMode == Global.MODE_MASTER)
             return;
         Loom.QueueOnMainThread(()=> {
             AddScore(float.Parse(data[2]), int.Parse(data[3]) == 0, false);
@@ -478,7 +478,7 @@ void OnRoomEvent (string[] data)
 			Loom.QueueOnMainThread (GameStart);
 			break;
 	case 5:
-			if (Global.playerMode == 0) {
+			if (Global.playerMode == Global.MODE_MASTER) {
 			Loom.QueueOnMainThread(OnTimerOut);
 			}
 			break;
@@ -514,7 +514,7 @@ void OnGameResult (string[] data)
 void CalculateScore ()
 {
 	// Only player 0 decides stage changes, and not while a stage is still spawning.
-	if (Global.playerMode == 1 || stageLoading)
+	if (Global.playerMode == Global.MODE_SLAVE || stageLoading)
 		return;
 	int score = 0;
 	SimpleObject so;
@@ -529,7 +529,7 @@ void CalculateScore ()
 	if (score < 200) {
 		touchPad.enabled = false;
 		Global.stageId = UnityEngine.Random.Range (0, 10);
-		SocketConnection.instance.SendData (0, "1#" + Global.stageId);
+		SocketConnection.instance.SendData ((int)DataEvent.GAME, "1#" + Global.stageId);
 		StartCoroutine(InitStage());
 	}
 }
@@ -541,8 +541,8 @@ void RemoveObj (GameObject obj)
 	if (!isSingle) {
 		CalculateScore ();
 
-		if (Global.playerMode == 0) {
-			SocketConnection.instance.SendData (0, "4#" + obj.GetComponent<SimpleObject> ().num);
+		if (Global.playerMode == Global.MODE_MASTER) {
+			SocketConnection.instance.SendData ((int)DataEvent.GAME, "4#" + obj.GetComponent<SimpleObject> ().num);
 		}
 	} else {
 		// Single play ends when the list is empty or holds only smoke bombs and TNT, which cannot
@@ -602,10 +602,10 @@ public void AddScore (float score, bool isMaster, bool isSelf)
 {
 	// Player 1 does not score its own catches locally; player 0 relays every score with "2#" and
 	// player 1 applies it from the message.
-	if (Global.playerMode == 1 && isSelf)
+	if (Global.playerMode == Global.MODE_SLAVE && isSelf)
 		return;
-	if (Global.playerMode == 0 && !isSingle) {
-		SocketConnection.instance.SendData (0, "2#" + score + "#" + (isMaster ? 0 : 1));
+	if (Global.playerMode == Global.MODE_MASTER && !isSingle) {
+		SocketConnection.instance.SendData ((int)DataEvent.GAME, "2#" + score + "#" + (isMaster ? 0 : 1));
 	}
 
 	Debug.Log ("addScore = " + score);
@@ -631,7 +631,7 @@ public void AddSpeed (bool isMaster, bool isSelf)
 {
 	if (isMaster) {
 		addScoreM.Tips ("增强力量");
-		if (Global.playerMode == 0) {
+		if (Global.playerMode == Global.MODE_MASTER) {
 			PlayerData.instance.randomSpeedAddition = 0.5f;
 		} else {
 			PlayerData.other.randomSpeedAddition = 0.5f;
@@ -640,7 +640,7 @@ public void AddSpeed (bool isMaster, bool isSelf)
 		Invoke ("RestoreMasterSpeed", 15);
 	} else {
 		addScoreS.Tips ("增强力量");
-		if (Global.playerMode == 0) {
+		if (Global.playerMode == Global.MODE_MASTER) {
 			PlayerData.other.randomSpeedAddition = 0.5f;
 		} else {
 			PlayerData.instance.randomSpeedAddition = 0.5f;
@@ -652,7 +652,7 @@ public void AddSpeed (bool isMaster, bool isSelf)
 void RestoreMasterSpeed ()
 {
 	Debug.Log ("restore master speed");
-	if (Global.playerMode == 0) {
+	if (Global.playerMode == Global.MODE_MASTER) {
 		PlayerData.instance.randomSpeedAddition = 0f;
 	} else {
 		PlayerData.other.randomSpeedAddition = 0f;
@@ -662,7 +662,7 @@ void RestoreMasterSpeed ()
 void RestoreSlaveSpeed ()
 {
 	Debug.Log ("restore slave speed");
-	if (Global.playerMode == 1) {
+	if (Global.playerMode == Global.MODE_SLAVE) {
 		PlayerData.instance.randomSpeedAddition = 0f;
 	} else {
 		PlayerData.other.randomSpeedAddition = 0f;
@@ -725,7 +725,7 @@ IEnumerator GameEnd ()
 		resultPanel.ShowResult ((int)fMScore, (int)timer.timeRemains);
 		gameIsEnd = true;
 	} else {
-		if (Global.playerMode == 0) {
+		if (Global.playerMode == Global.MODE_MASTER) {
 			SocketConnection.instance.SendData (14, "0#" + nowScore.value + "#" + targetScore.value);
 			gameIsEnd = true;
 		}
@@ -738,16 +738,16 @@ void OnTimerOut ()
 	selfSkill.isEnable = false;
 	
 	waitToEnd = 0;
-	RopeControl ctrlSelf = Global.playerMode == 0 ? ropeM : ropeS;
-	RopeControl ctrlOther = Global.playerMode == 0 ? ropeS : ropeM;
+	RopeControl ctrlSelf = Global.playerMode == Global.MODE_MASTER ? ropeM : ropeS;
+	RopeControl ctrlOther = Global.playerMode == Global.MODE_MASTER ? ropeS : ropeM;
 	
-	// A rope lowered beyond 30 that holds something delays the end until its reel-in finishes;
+	// A rope lowered beyond its rest length that holds something delays the end until its reel-in finishes;
 	// waitToEnd counts those ropes.
-	if (ctrlSelf.tHeight.value > 30 && ctrlSelf.hitSth) {
+	if (ctrlSelf.tHeight.value > RopeControl.ropeMinLength && ctrlSelf.hitSth) {
 		waitToEnd ++;
 		EventDelegate.Add (ctrlSelf.tHeight.onFinished, onCatchFinished);
 	}
-	if (ctrlOther != null && ctrlOther.tHeight.value > 30 && ctrlOther.hitSth) {
+	if (ctrlOther != null && ctrlOther.tHeight.value > RopeControl.ropeMinLength && ctrlOther.hitSth) {
 		waitToEnd ++;
 		EventDelegate.Add (ctrlOther.tHeight.onFinished, onCatchFinished);
 	}

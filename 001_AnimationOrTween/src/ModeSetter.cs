@@ -7,9 +7,9 @@ public class ModeSetter : MonoBehaviour
 	void Awake ()
 	{
 		// Runs in Awake so GameControl.Start reads the mode already set.
-		Global.gameMode = isSingle ? 0 : 1;
+		Global.gameMode = isSingle ? Global.MODE_SINGLE : Global.MODE_MULTI;
 		if (isSingle) {
-			Global.playerMode = 0; // default
+			Global.playerMode = Global.MODE_MASTER; // default
 		}
 	}
 }

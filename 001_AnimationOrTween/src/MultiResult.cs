@@ -55,21 +55,21 @@ public class MultiResult : MonoBehaviour {
 		if (otherExit) {
 			winner = PlayerData.instance;
 			loser = PlayerData.other;
-			resultCode =	Global.playerMode==0 ? 0 : 1;
+			resultCode =	Global.playerMode == Global.MODE_MASTER ? 0 : 1;
 		} else if (mScore == sScore) {
 			// A draw lists M as the winner, so the winner labels and M's numbers name the same side.
-			winner = Global.playerMode == 0 ? PlayerData.instance : PlayerData.other;
-			loser = Global.playerMode == 1 ? PlayerData.instance : PlayerData.other;
+			winner = Global.playerMode == Global.MODE_MASTER ? PlayerData.instance : PlayerData.other;
+			loser = Global.playerMode == Global.MODE_SLAVE ? PlayerData.instance : PlayerData.other;
 			resultCode = 2;
 		} else if (mScore > sScore) {
 						// playerMode 0 means the local player is M, so M's higher score makes the
 						// local player the winner.
-						winner = Global.playerMode == 0 ? PlayerData.instance : PlayerData.other;
-						loser = Global.playerMode == 1 ? PlayerData.instance : PlayerData.other;
+						winner = Global.playerMode == Global.MODE_MASTER ? PlayerData.instance : PlayerData.other;
+						loser = Global.playerMode == Global.MODE_SLAVE ? PlayerData.instance : PlayerData.other;
 						resultCode = 0;
 				} else {
-						winner = Global.playerMode == 1 ? PlayerData.instance : PlayerData.other;
-						loser = Global.playerMode == 0 ? PlayerData.instance : PlayerData.other;
+						winner = Global.playerMode == Global.MODE_SLAVE ? PlayerData.instance : PlayerData.other;
+						loser = Global.playerMode == Global.MODE_MASTER ? PlayerData.instance : PlayerData.other;
 			resultCode = 1;
 		}
 		winnerInfos[0].text = winner.nickname;

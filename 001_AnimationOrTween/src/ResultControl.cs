@@ -42,7 +42,7 @@ public class ResultControl : MonoBehaviour {
 
 	void Start () {
 		// Buttons are wired only in gameMode 0; Back uses += and the rest plain assignment.
-		if (Global.gameMode == 0) {
+		if (Global.gameMode == Global.MODE_SINGLE) {
 			UIEventListener.Get (touchPad).onClick = OnTouchPad;
 			UIEventListener.Get (buttonBack).onClick += OnClickBack;
 			UIEventListener.Get (buttonRestart).onClick = OnClickRestart;

@@ -42,7 +42,7 @@ public class RoomControl : MonoBehaviour
 				Global.roomId = int.Parse(data[3]);
 
                 Global.playerMode = int.Parse(data[4]);
-                PlayerData.instance.isMaster = Global.playerMode == 0;
+                PlayerData.instance.isMaster = Global.playerMode == Global.MODE_MASTER;
                 PlayerData.other.isMaster = !PlayerData.instance.isMaster;
                 Loom.QueueOnMainThread(() =>
                 {

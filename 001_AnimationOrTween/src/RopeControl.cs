@@ -31,10 +31,10 @@ public class RopeControl : MonoBehaviour {
 	void Start()
 	{
 		// This rope is the local player's when master-ness matches playerMode 0.
-		isSelf = isMaster == (Global.playerMode == 0);
+		isSelf = isMaster == (Global.playerMode == Global.MODE_MASTER);
 
 
-		if (Global.gameMode == 0) {
+		if (Global.gameMode == Global.MODE_SINGLE) {
 			// Aim guide grows in fifths of max length per skill7 level: 550 / 5 × 3 = 330.
 			dottedLine.height = ropeMaxLength / 5 * PlayerData.instance.skill7_level;
 			UIEventListener.Get (clickPanel).onPress = OnAction;
@@ -63,10 +63,10 @@ public class RopeControl : MonoBehaviour {
 						return;
 			}
 			Debug.Log (gameObject.name + " OnAction");
-			if (Global.gameMode == 1) {
+			if (Global.gameMode == Global.MODE_MULTI) {
 				// Online the swing angle and rotation target go first so the other side can replay
 				// the shot with Attack.
-				SocketConnection.instance.SendData(0,"0#"+(isMaster ? "0#" : "1#")+transform.localEulerAngles.z + "#"+tRotate.to.z);
+				SocketConnection.instance.SendData((int)DataEvent.GAME, "0#"+(isMaster ? "0#" : "1#")+transform.localEulerAngles.z + "#"+tRotate.to.z);
 			}
 			tRotate.enabled = false;
 			tHeight.to = ropeMaxLength;

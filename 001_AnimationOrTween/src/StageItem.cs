@@ -58,8 +58,8 @@ public class StageItem : MonoBehaviour {
 		// label throws here.
 		Global.stageId = int.Parse(label.text) - 1;
 		Global.DEBUG = false;
-		Global.gameMode = 0;
-		Global.playerMode = 0;
+		Global.gameMode = Global.MODE_SINGLE;
+		Global.playerMode = Global.MODE_MASTER;
 		Global.panelLoading.SetActive(true);
 		Debug.Log("loadScence: map = " + (Global.mapId+1) + ", stage = " + (Global.stageId+1) );
 		StartCoroutine(LoadSencesCoroutine());
