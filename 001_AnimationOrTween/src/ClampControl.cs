@@ -41,7 +41,7 @@ public class ClampControl : MonoBehaviour {
 		case 6:
 		case 7:
 		case 12:
-			if(MediaPlayer.Instace!=null) MediaPlayer.Instace.PlaySound("catch");;
+			if(MediaPlayer.Instace!=null) MediaPlayer.Instace.PlaySound("catch");
 			break;
 		case 8:
 		case 9:

@@ -50,7 +50,6 @@ public class GameControl : MonoBehaviour
 	int objNum = 0;
 
 	GameObject[] prefabs = new GameObject[20];
-    static System.Predicate<GameObject> cr;
 
 	// Use this for initialization
 	void Start ()
@@ -289,17 +288,14 @@ public class GameControl : MonoBehaviour
 
 	void ClearSence ()
 	{
-		string tmp = string.Empty;
 		foreach (GameObject obj in objList) {
-			SimpleObject obj1 = obj.GetComponent<SimpleObject> ();
-			if (!obj1.isCaught) {
+			SimpleObject so = obj.GetComponent<SimpleObject> ();
+			if (!so.isCaught) {
 				// A jewel that a mouse carries goes with the mouse.
-				if (obj1 is MouseObject && (obj1 as MouseObject).catchJewel)
-					(obj1 as MouseObject).jewel.GetComponent<SimpleObject> ().isCaught = false;
+				if (so is MouseObject && (so as MouseObject).catchJewel)
+					(so as MouseObject).jewel.GetComponent<SimpleObject> ().isCaught = false;
 				GameObject.Destroy (obj);
 			}
-			else
-				tmp += "_" + obj1.num;
 		}
         // Mirrors the destroy loop above so the list holds only the still-caught objects.
         objList.RemoveAll(obj => !obj.GetComponent<SimpleObject>().isCaught);
@@ -319,9 +315,7 @@ public class GameControl : MonoBehaviour
 
 	GameObject InitObj (int id, Vector3 pos)
 	{
-		GameObject go = null;
-		go = LoadPrefab (id);
-		go = NGUITools.AddChild (ObjectsArea, go);
+		GameObject go = NGUITools.AddChild (ObjectsArea, LoadPrefab (id));
 		// Set on the instance, so the shared prefab asset keeps its scale for later games.
 		if (!isSingle && PlayerData.instance.isMaster) {
 			go.GetComponent<TweenScale> ().to = new Vector3 (-1, 1, 1);

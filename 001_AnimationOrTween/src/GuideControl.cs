@@ -148,11 +148,10 @@ public class GuideControl : MonoBehaviour {
 		case 5:
 			if (nowSenceIndex != 2)
 				return;
-			GameObject btnBack = buttonBack;
-			btnBack.transform.localPosition += new Vector3(0,0,-2);
-			btnBack.AddComponent<UIPanel>().depth = 100;
-			UIEventListener.Get(btnBack).onClick = OnClickSingleButton;
-			MoveTo(tips.gameObject, btnBack.transform.parent.gameObject, btnBack.transform.localPosition + new Vector3(0,0,1));
+			buttonBack.transform.localPosition += new Vector3(0,0,-2);
+			buttonBack.AddComponent<UIPanel>().depth = 100;
+			UIEventListener.Get(buttonBack).onClick = OnClickSingleButton;
+			MoveTo(tips.gameObject, buttonBack.transform.parent.gameObject, buttonBack.transform.localPosition + new Vector3(0,0,1));
 			tips.ShowSprite("06");
 			break;
 		case 6:
@@ -185,11 +184,10 @@ public class GuideControl : MonoBehaviour {
 		case 9:
 			if (nowSenceIndex != 0)
 				return;
-			GameObject btn9 = upgradeRole;
-			btn9.AddComponent<UIPanel>().depth = 100;
+			upgradeRole.AddComponent<UIPanel>().depth = 100;
 			tips.mask.GetComponent<UIWidget>().depth = -1;
-			UIEventListener.Get(btn9).onClick += OnClickButtonUpgrade;
-			MoveTo(tips.gameObject, btn9);
+			UIEventListener.Get(upgradeRole).onClick += OnClickButtonUpgrade;
+			MoveTo(tips.gameObject, upgradeRole);
 			tips.ShowSprite("09");
 			break;
 		case 10:
@@ -215,13 +213,12 @@ public class GuideControl : MonoBehaviour {
 				DoGuide();
 			}
 			else {
-				GameObject upgradeConfirmBtn = upgradeConfirm;
-				upgradeConfirmBtn.collider.enabled = true;
+				upgradeConfirm.collider.enabled = true;
 				upgradeCancel.collider.enabled = false;
 				tips.mask.GetComponent<UISprite>().depth = 5;
 				tips.mask.GetComponent<UISprite>().alpha = 0.01f;
 				PlayerData.instance.getuserinfoEvent += OnUpgradeDateRecieve;
-				MoveTo(tips.gameObject, upgradeConfirmBtn);
+				MoveTo(tips.gameObject, upgradeConfirm);
 				tips.ShowSprite("11");
 			}
 			break;
@@ -251,11 +248,10 @@ public class GuideControl : MonoBehaviour {
 			if (upgradeCancel.activeInHierarchy) {
 				upgradeCancel.collider.enabled = true;
 				upgradeConfirm.collider.enabled = false;
-				GameObject upgradeCancelBtn = upgradeCancel;
 				tips.mask.GetComponent<UISprite>().depth = 5;
 				tips.mask.GetComponent<UISprite>().alpha = 0.01f;
-				UIEventListener.Get(upgradeCancelBtn).onClick += OnClickButtonContinue;
-				MoveTo(tips.gameObject, upgradeCancelBtn);
+				UIEventListener.Get(upgradeCancel).onClick += OnClickButtonContinue;
+				MoveTo(tips.gameObject, upgradeCancel);
 				tips.ShowSprite("13");
 			}
 			else {
@@ -266,29 +262,27 @@ public class GuideControl : MonoBehaviour {
 		case 15:
 			if (nowSenceIndex != 0)
 				return;
-			GameObject btnSkill = skillbutton;
-	        btnSkill.AddComponent<UIPanel>().depth = 100;
+	        skillbutton.AddComponent<UIPanel>().depth = 100;
 			tips.mask.GetComponent<UIWidget>().depth = -1;
 			tips.mask.GetComponent<UISprite>().alpha = 0.5f;
-			UIEventListener.Get(btnSkill).onClick += OnClickButtonContinue;
-			MoveTo(tips.gameObject, btnSkill);
+			UIEventListener.Get(skillbutton).onClick += OnClickButtonContinue;
+			MoveTo(tips.gameObject, skillbutton);
 			// Turning the button off and on again makes its widgets pick up the UIPanel just
 			// added.
-			btnSkill.SetActive(false);
-			btnSkill.SetActive(true);
+			skillbutton.SetActive(false);
+			skillbutton.SetActive(true);
 			tips.ShowSprite("14");
 			break;
 		case 16:
 			if (nowSenceIndex != 0)
 				return;
-			GameObject btnSkill1 = skill1button;
-	        btnSkill1.AddComponent<UIPanel>().depth = 100;
+	        skill1button.AddComponent<UIPanel>().depth = 100;
 			tips.mask.GetComponent<UIWidget>().depth = -1;
 			tips.mask.GetComponent<UISprite>().alpha = 0.5f;
-			UIEventListener.Get(btnSkill1).onClick += OnClickButtonContinue;
-			MoveTo(tips.gameObject, btnSkill1);
-			btnSkill1.SetActive(false);
-			btnSkill1.SetActive(true);
+			UIEventListener.Get(skill1button).onClick += OnClickButtonContinue;
+			MoveTo(tips.gameObject, skill1button);
+			skill1button.SetActive(false);
+			skill1button.SetActive(true);
 			tips.ShowSprite("15");
 			break;
 		case 17:
@@ -313,13 +307,12 @@ public class GuideControl : MonoBehaviour {
 		case 19:
 			if (nowSenceIndex != 0)
 				return;
-			GameObject btnUpgradeSkill = upgradeSkill;
-			btnUpgradeSkill.AddComponent<UIPanel>().depth = 100;
+			upgradeSkill.AddComponent<UIPanel>().depth = 100;
 			tips.mask.GetComponent<UIWidget>().depth = -1;
-			UIEventListener.Get(btnUpgradeSkill).onClick += OnClickButtonContinue;
-			MoveTo(tips.gameObject, btnUpgradeSkill);
-			btnUpgradeSkill.SetActive(false);
-			btnUpgradeSkill.SetActive(true);
+			UIEventListener.Get(upgradeSkill).onClick += OnClickButtonContinue;
+			MoveTo(tips.gameObject, upgradeSkill);
+			upgradeSkill.SetActive(false);
+			upgradeSkill.SetActive(true);
 			tips.ShowSprite("18", new Vector3(50,100,0));
 			break;
 		case 20:
@@ -333,13 +326,12 @@ public class GuideControl : MonoBehaviour {
 				DoGuide();
 			}
 			else {
-				GameObject btnUpgradeConfirm = uSkillConfirm;
-				btnUpgradeConfirm.AddComponent<UIPanel>().depth = 100;
+				uSkillConfirm.AddComponent<UIPanel>().depth = 100;
 				tips.mask.GetComponent<UIWidget>().depth = -1;
 				PlayerData.instance.skillEvent += OnSkillRecieve;
-				MoveTo(tips.gameObject, btnUpgradeConfirm);
-				btnUpgradeConfirm.SetActive(false);
-				btnUpgradeConfirm.SetActive(true);
+				MoveTo(tips.gameObject, uSkillConfirm);
+				uSkillConfirm.SetActive(false);
+				uSkillConfirm.SetActive(true);
 				tips.ShowSprite("19", new Vector3(50,100,0));
 			}
 			break;
@@ -366,13 +358,12 @@ public class GuideControl : MonoBehaviour {
 			if (nowSenceIndex != 0)
 				return;
 			if (closeSkill.activeInHierarchy) {
-				GameObject btnCloseSkill = closeSkill;
-				btnCloseSkill.AddComponent<UIPanel>().depth = 100;
+				closeSkill.AddComponent<UIPanel>().depth = 100;
 				tips.mask.GetComponent<UIWidget>().depth = -1;
-				UIEventListener.Get(btnCloseSkill).onClick += OnClickButtonContinue;
-				MoveTo(tips.gameObject, btnCloseSkill);
-				btnCloseSkill.SetActive(false);
-				btnCloseSkill.SetActive(true);
+				UIEventListener.Get(closeSkill).onClick += OnClickButtonContinue;
+				MoveTo(tips.gameObject, closeSkill);
+				closeSkill.SetActive(false);
+				closeSkill.SetActive(true);
 				tips.ShowSprite("22", new Vector3(-100,-100,0));
 			}
 			else {
@@ -383,27 +374,25 @@ public class GuideControl : MonoBehaviour {
 		case 24:
 			if (nowSenceIndex != 0)
 				return;
-			GameObject btnSkill5 = skill5button;
-			btnSkill5.AddComponent<UIPanel>().depth = 100;
+			skill5button.AddComponent<UIPanel>().depth = 100;
 			tips.mask.GetComponent<UIWidget>().depth = -1;
 			tips.mask.GetComponent<UISprite>().alpha = 0.5f;
-			UIEventListener.Get(btnSkill5).onClick += OnClickButtonContinue;
-			MoveTo(tips.gameObject, btnSkill5);
-			btnSkill5.SetActive(false);
-			btnSkill5.SetActive(true);
+			UIEventListener.Get(skill5button).onClick += OnClickButtonContinue;
+			MoveTo(tips.gameObject, skill5button);
+			skill5button.SetActive(false);
+			skill5button.SetActive(true);
 			tips.ShowSprite("15");
 			break;
 		case 25:
 			if (nowSenceIndex != 0)
 				return;
 			Destroy (skill5button.GetComponent<UIPanel>());
-			GameObject btnUpgradeSkill1 = upgradeSkill;
-			btnUpgradeSkill1.AddComponent<UIPanel>().depth = 100;
+			upgradeSkill.AddComponent<UIPanel>().depth = 100;
 			tips.mask.GetComponent<UIWidget>().depth = -1;
-			UIEventListener.Get(btnUpgradeSkill1).onClick += OnClickButtonContinue;
-			MoveTo(tips.gameObject, btnUpgradeSkill1);
-			btnUpgradeSkill1.SetActive(false);
-			btnUpgradeSkill1.SetActive(true);
+			UIEventListener.Get(upgradeSkill).onClick += OnClickButtonContinue;
+			MoveTo(tips.gameObject, upgradeSkill);
+			upgradeSkill.SetActive(false);
+			upgradeSkill.SetActive(true);
 			tips.ShowSprite("18", new Vector3(50,100,0));
 			break;
 		case 26:
@@ -416,16 +405,15 @@ public class GuideControl : MonoBehaviour {
 				DoGuide();
 			}
 			else {
-				GameObject btnUpgradeConfirm = uSkillConfirm;
-				btnUpgradeConfirm.AddComponent<UIPanel>().depth = 100;
+				uSkillConfirm.AddComponent<UIPanel>().depth = 100;
 				tips.mask.GetComponent<UIWidget>().depth = -1;
-				UIEventListener.Get(btnUpgradeConfirm).onClick += OnClickSingleButton;
+				UIEventListener.Get(uSkillConfirm).onClick += OnClickSingleButton;
 				// A cancelled recharge re-runs this same step without advancing, so the highlight
 				// is shown again.
 				UIEventListener.Get(cancelRecharge).onClick += OnCancelRecharge;
-				MoveTo(tips.gameObject, btnUpgradeConfirm);
-				btnUpgradeConfirm.SetActive(false);
-				btnUpgradeConfirm.SetActive(true);
+				MoveTo(tips.gameObject, uSkillConfirm);
+				uSkillConfirm.SetActive(false);
+				uSkillConfirm.SetActive(true);
 				tips.ShowSprite("19", new Vector3(50,100,0));
 			}
 			break;
@@ -574,7 +562,7 @@ public class GuideControl : MonoBehaviour {
 		GameObject[] anims = new GameObject[5];
 		for (int i = 0; i < anims.Length; i++) {
 			anims[i] = NGUITools.AddChild(tips.gameObject, anim);
-			anims[i].transform.localPosition = new Vector3(UnityEngine.Random.Range((int)-300, (int)300), UnityEngine.Random.Range((int)-200, (int)200), 0);
+			anims[i].transform.localPosition = new Vector3(UnityEngine.Random.Range(-300, 300), UnityEngine.Random.Range(-200, 200), 0);
 			yield return new WaitForSeconds(0.5f);
 		}
 	}

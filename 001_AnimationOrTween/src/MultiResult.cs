@@ -164,7 +164,6 @@ public class MultiResult : MonoBehaviour {
 
 	IEnumerator LoadingCoroutine()
 	{
-		var asy = Application.LoadLevelAsync ("test_chapters");
-		yield return asy;
+		yield return Application.LoadLevelAsync ("test_chapters");
 	}
 }

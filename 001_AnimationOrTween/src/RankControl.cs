@@ -108,8 +108,7 @@ public class RankControl : MonoBehaviour {
     private void OnDataRecieve(String[] data)
     {
         int index = int.Parse(data[1]);
-        JsonData temp = JsonMapper.ToObject(data[2]);
-        datas[index] = temp["records"];
+        datas[index] = JsonMapper.ToObject(data[2])["records"];
         Loom.QueueOnMainThread(() =>
         {
             ShowData(currentIndex);

@@ -83,7 +83,7 @@ public class Register : MonoBehaviour
 					});
             }
             else
-            	SocketConnection.instance.SendData(1, register_userNameInput.value.ToString() + "#" + SocketConnection.GetMd5Hash(register_passWordInput.value.ToString()) + "#SuperMan#0");
+            	SocketConnection.instance.SendData(1, register_userNameInput.value + "#" + SocketConnection.GetMd5Hash(register_passWordInput.value) + "#SuperMan#0");
         }
         if (go == loginbutton)
         {
@@ -91,9 +91,9 @@ public class Register : MonoBehaviour
             {
                 userID = login_userNameInput.value;
                 // Only the password's hash is kept: the saved one goes as it is, a typed one is hashed.
-                passWord = login_passWordInput.value == PlayerPrefs.GetString("PassWord") ? login_passWordInput.value : SocketConnection.GetMd5Hash(login_passWordInput.value.ToString());
+                passWord = login_passWordInput.value == PlayerPrefs.GetString("PassWord") ? login_passWordInput.value : SocketConnection.GetMd5Hash(login_passWordInput.value);
                 firstlogin = false;
-                SocketConnection.instance.SendData(2, login_userNameInput.value.ToString() + "#" + passWord);
+                SocketConnection.instance.SendData(2, login_userNameInput.value + "#" + passWord);
             }
             else
             {
@@ -160,7 +160,7 @@ public class Register : MonoBehaviour
                 firstlogin = true;
                 Loom.QueueOnMainThread(() =>
                 {
-                    SocketConnection.instance.SendData(2, register_userNameInput.value.ToString() + "#" + SocketConnection.GetMd5Hash(register_passWordInput.value.ToString()));
+                    SocketConnection.instance.SendData(2, register_userNameInput.value + "#" + SocketConnection.GetMd5Hash(register_passWordInput.value));
                 });
                 break;
             case 1:

@@ -344,7 +344,6 @@ public class ResultControl : MonoBehaviour {
 
 	IEnumerator LoadingCoroutine(string name)
 	{
-		var asy = Application.LoadLevelAsync (name);
-		yield return asy;
+		yield return Application.LoadLevelAsync (name);
 	}
 }

@@ -60,8 +60,7 @@ public class RoomControl : MonoBehaviour
                 PlayerData.other.avatar = int.Parse(data[4]);
                 PlayerData.other.nickname = data[5];
 				Global.stageId = int.Parse(data[6])-1;
-                JsonData j = JsonMapper.ToObject(data[7]);
-                JsonData records = j["records"];
+                JsonData records = JsonMapper.ToObject(data[7])["records"];
                 for (int i = 0; i < records.Count; i++)
                 {
                     int skillId = int.Parse(records[i]["SkillId"].ToString());

@@ -190,7 +190,7 @@ public class SocketConnection
         {
             string datarec;
             MultiplexingQueue.Instance.Dequeue(out datarec);
-            string[] t = datarec.ToString().Split('#');
+            string[] t = datarec.Split('#');
             Debug.Log("readData data=" + (t[0] == "18" ? t[0] + "#***" : datarec));
             
             switch (int.Parse(t[0]))
