@@ -58,16 +58,7 @@ public class GuideControl : MonoBehaviour {
 	/// Static, so the step number is shared by every GuideControl instance and outlives the object
 	/// that set it.
 	/// </summary>
-	static int _guideState;
-
-	static int guideState {
-		get {
-			return _guideState;
-		}
-		set {
-			_guideState = value;
-		}
-	}
+	static int guideState { get; set; }
 	
 	GameObject anim {
 		get {

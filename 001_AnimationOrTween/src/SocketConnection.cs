@@ -241,7 +241,7 @@ public class SocketConnection
         }
     }
 
-    public static string p(string[] data)
+    public static string Join(string[] data)
     {
         string re = string.Empty;
         for (var i = 0; i < data.Length; i++)

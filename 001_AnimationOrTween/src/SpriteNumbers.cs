@@ -32,13 +32,13 @@ public class SpriteNumbers : MonoBehaviour {
 
 	void setNumber(int number)
 	{
-		int[] i = new int[numberSprites.Length];
+		int[] digits = new int[numberSprites.Length];
 		bool firstOccured = false;
 		int beginPosition = 1;
 		for (int x = 0; x < numberSprites.Length; x++) {
 			// With 3 sprites and the number 42, the digits are 0, 4, 2 and beginPosition is 2.
-			i[x] = number / (int) Mathf.Pow(10,numberSprites.Length - 1 - x) %10;
-			if(i[x] != 0 && !firstOccured)
+			digits[x] = number / (int) Mathf.Pow(10,numberSprites.Length - 1 - x) %10;
+			if(digits[x] != 0 && !firstOccured)
 			{
 				beginPosition = numberSprites.Length - x;
 				firstOccured = true;
@@ -49,17 +49,17 @@ public class SpriteNumbers : MonoBehaviour {
 				{
 					if(x == 0)
 					{
-						numberSprites[x].enabled = !(i[0] == 0);
+						numberSprites[x].enabled = !(digits[0] == 0);
 					}
 					else
 					{
 						// The last sprite is never hidden, so a value of 0 still shows one digit.
 						if(x != numberSprites.Length - 1)
-							numberSprites[x].enabled = numberSprites[x-1].enabled || i[x]!= 0; 
+							numberSprites[x].enabled = numberSprites[x-1].enabled || digits[x]!= 0; 
 					}
 				}
 
-				numberSprites[x].spriteName = prefix+ i[x].ToString();
+				numberSprites[x].spriteName = prefix+ digits[x].ToString();
 				numberSprites[x].MakePixelPerfect();
 			}
 		 }
@@ -69,14 +69,14 @@ public class SpriteNumbers : MonoBehaviour {
 		if (invert)
 		{
 			//set valid numbers
-			for (int x = i.Length-beginPosition; x < i.Length; x++) {
-				numberSprites[x - i.Length + beginPosition].enabled = true;
-				numberSprites[x - i.Length + beginPosition].spriteName = prefix+ i[x].ToString();
-				numberSprites[x - i.Length + beginPosition].MakePixelPerfect();
+			for (int x = digits.Length-beginPosition; x < digits.Length; x++) {
+				numberSprites[x - digits.Length + beginPosition].enabled = true;
+				numberSprites[x - digits.Length + beginPosition].spriteName = prefix+ digits[x].ToString();
+				numberSprites[x - digits.Length + beginPosition].MakePixelPerfect();
 			}
 
 			//hide invalid numbers;
-			for (int x = beginPosition; x < i.Length; x++) {
+			for (int x = beginPosition; x < digits.Length; x++) {
 				numberSprites[x].enabled = false;
 			}
 		}
