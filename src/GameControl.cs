@@ -735,8 +735,8 @@ void OnTimerOut ()
 	RopeControl ctrlSelf = Global.playerMode == Global.MODE_MASTER ? ropeM : ropeS;
 	RopeControl ctrlOther = Global.playerMode == Global.MODE_MASTER ? ropeS : ropeM;
 	
-	// A rope lowered beyond its rest length that holds something delays the end until its reel-in finishes;
-	// waitToEnd counts those ropes.
+	// A rope lowered beyond its rest length that holds something delays the end until its reel-in
+	// finishes; waitToEnd counts those ropes.
 	if (ctrlSelf.tHeight.value > RopeControl.ropeMinLength && ctrlSelf.hitSth) {
 		waitToEnd ++;
 		EventDelegate.Add (ctrlSelf.tHeight.onFinished, onCatchFinished);
